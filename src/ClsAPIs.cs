@@ -75,7 +75,10 @@ namespace ObroTor
  
         public static void DeshabilitarCerrarX(Form ElFormulario)
         {
- 
+            // The last item of the system menu is Close, whatever the menu holds before it.
+            IntPtr hMenu = GetSystemMenu(ElFormulario.Handle, 0);
+            RemoveMenu(hMenu, GetMenuItemCount(hMenu) - 1, MF_BYPOSITION | MF_DISABLED);
+            DrawMenuBar(ElFormulario.Handle);
         }
     }
 }

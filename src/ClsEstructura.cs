@@ -52,6 +52,8 @@ namespace ObroTor
             private string gr_documento;
 
             private string da_numero;
+            private string isc;
+            private string con_numero;
             public string Numero
             {
                 get { return numero; }
@@ -196,6 +198,16 @@ namespace ObroTor
             {
                 get { return da_numero; }
                 set { da_numero = value; }
+            }
+            public string Isc
+            {
+                get { return isc; }
+                set { isc = value; }
+            }
+            public string Con_Numero
+            {
+                get { return con_numero; }
+                set { con_numero = value; }
             }
 
             /// <summary>

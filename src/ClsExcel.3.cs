@@ -11,6 +11,21 @@ namespace ObroTor
     internal partial class ClsExcel
     {
         /// <summary>
+        /// Writes the QR code of xTexto, xLado pixels a side, to Plantillas\hash.png beside the
+        /// executable, where the documents pick it up.
+        /// </summary>
+        public static void GenerarCBB(string xTexto, int xLado)
+        {
+            QrEncoder xCodificador = new QrEncoder(ErrorCorrectionLevel.M);
+            QrCode xCodigo = xCodificador.Encode(xTexto);
+            GraphicsRenderer xDibujo = new GraphicsRenderer(new FixedCodeSize(xLado, QuietZoneModules.Two), System.Drawing.Brushes.Black, System.Drawing.Brushes.White);
+            using (FileStream xArchivo = new FileStream(System.Windows.Forms.Application.StartupPath + "\\Plantillas\\hash.png", FileMode.Create))
+            {
+                xDibujo.WriteToStream(xCodigo.Matrix, ImageFormat.Png, xArchivo);
+            }
+        }
+
+        /// <summary>
         /// Fills the credit-note template 07NC.xlt and then previews (xImpresion 0), prints (1) or
         /// exports to PDF beside a copy of the signed XML (2); any other xImpresion value fills the
         /// sheet but produces no output. Errors are shown in a message box and never rethrown.
