@@ -15,4 +15,4 @@ dotnet build tests/ObroTor.Tests -c Release
 # Backslash paths for managed file calls, and the native stand-ins for Windows' DLLs.
 export MONO_IOMAP=all LD_LIBRARY_PATH="$PWD/stubs/win32/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 cd tests/ObroTor.Tests/bin/Release/net48
-timeout 900 xvfb-run -a mono ObroTor.Tests.exe
+timeout 300 xvfb-run -a mono ObroTor.Tests.exe

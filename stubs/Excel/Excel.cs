@@ -144,7 +144,7 @@ namespace Microsoft.Office.Interop.Excel
                                         object IncludeDocProperties = null, object IgnorePrintAreas = null, object From = null,
                                         object To = null, object OpenAfterPublish = null, object FixedFormatExtClassPtr = null)
         {
-            File.WriteAllText(Convert.ToString(Filename), hoja.Listado("PDF"), Encoding.UTF8);
+            File.WriteAllText(Convert.ToString(Filename), hoja.Listado("PDF"));
         }
     }
 
