@@ -439,58 +439,51 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public class Interior : ObjetoCom
+    /// <summary>
+    /// A part of a range whose colour the sheet records: its interior, font or borders.
+    /// </summary>
+    public class ParteColoreada : ObjetoCom
     {
-        private _Worksheet hoja;
-        private string direccion;
+        protected _Worksheet hoja;
+        protected string parte;
 
-        public Interior(_Worksheet xHoja, string xDireccion)
+        public ParteColoreada(_Worksheet xHoja, string xParte)
         {
             hoja = xHoja;
-            direccion = xDireccion;
+            parte = xParte;
         }
 
         public object Color
         {
-            set { hoja.Colorear(direccion + " interior", value); }
+            set { hoja.Colorear(parte, value); }
         }
     }
 
-    public class Font : ObjetoCom
+    public class Interior : ParteColoreada
     {
-        private _Worksheet hoja;
-        private string direccion;
-
-        public Font(_Worksheet xHoja, string xDireccion)
+        public Interior(_Worksheet xHoja, string xDireccion) : base(xHoja, xDireccion + " interior")
         {
-            hoja = xHoja;
-            direccion = xDireccion;
-        }
-
-        public object Color
-        {
-            set { hoja.Colorear(direccion + " fuente", value); }
         }
     }
 
-    public class Borders : ObjetoCom
+    public class Font : ParteColoreada
     {
-        private _Worksheet hoja;
+        public Font(_Worksheet xHoja, string xDireccion) : base(xHoja, xDireccion + " fuente")
+        {
+        }
+    }
+
+    public class Borders : ParteColoreada
+    {
         private string direccion;
 
-        public Borders(_Worksheet xHoja, string xDireccion)
+        public Borders(_Worksheet xHoja, string xDireccion) : base(xHoja, xDireccion + " bordes")
         {
-            hoja = xHoja;
             direccion = xDireccion;
         }
 
         public object LineStyle { get; set; }
         public object Weight { get; set; }
-
-        public object Color
-        {
-            set { hoja.Colorear(direccion + " bordes", value); }
-        }
 
         [System.Runtime.CompilerServices.IndexerName("_Default")]
         public Border this[XlBordersIndex Index]
@@ -504,24 +497,14 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    public class Border : ObjetoCom
+    public class Border : ParteColoreada
     {
-        private _Worksheet hoja;
-        private string parte;
-
-        public Border(_Worksheet xHoja, string xParte)
+        public Border(_Worksheet xHoja, string xParte) : base(xHoja, xParte)
         {
-            hoja = xHoja;
-            parte = xParte;
         }
 
         public object LineStyle { get; set; }
         public object Weight { get; set; }
-
-        public object Color
-        {
-            set { hoja.Colorear(parte, value); }
-        }
     }
 
     public class Shapes : ObjetoCom
