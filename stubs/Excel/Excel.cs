@@ -87,8 +87,6 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Workbooks : ObjetoCom
     {
-        private List<Workbook> abiertos = new List<Workbook>();
-
         /// <summary>
         /// Fails as Excel does when the file is missing; otherwise opens a workbook with one empty
         /// sheet named after the file.
@@ -102,25 +100,16 @@ namespace Microsoft.Office.Interop.Excel
             {
                 throw new COMException("No se encuentra '" + Filename + "'.", unchecked((int)0x800A03EC));
             }
-            Workbook xLibro = new Workbook(this, Path.GetFileName(Filename.Replace('\\', '/')));
-            abiertos.Add(xLibro);
-            return xLibro;
-        }
-
-        internal void Cerrar(Workbook xLibro)
-        {
-            abiertos.Remove(xLibro);
+            return new Workbook(Path.GetFileName(Filename.Replace('\\', '/')));
         }
     }
 
     public class _Workbook : ObjetoCom
     {
-        private Workbooks libros;
         private Worksheet hoja;
 
-        public _Workbook(Workbooks xLibros, string xNombre)
+        public _Workbook(string xNombre)
         {
-            libros = xLibros;
             hoja = new Worksheet(xNombre);
         }
 
@@ -130,11 +119,11 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Discards the workbook unsaved, as the documents close it with alerts off.
+        /// Discards the workbook unsaved, as the documents close it with alerts off: nothing is
+        /// kept of it.
         /// </summary>
         public void Close(object SaveChanges = null, object Filename = null, object RouteWorkbook = null)
         {
-            libros.Cerrar((Workbook)this);
         }
 
         /// <summary>
@@ -150,7 +139,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Workbook : _Workbook
     {
-        public Workbook(Workbooks xLibros, string xNombre) : base(xLibros, xNombre)
+        public Workbook(string xNombre) : base(xNombre)
         {
         }
     }
@@ -326,16 +315,10 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Cells[row, column], counted from the range's top-left cell; setting it writes the value.
+        /// Cells[row, column], counted from the range's top-left cell, written as the documents do.
         /// </summary>
         public object this[object RowIndex, object ColumnIndex]
         {
-            get
-            {
-                int xFila = fila1 + Convert.ToInt32(RowIndex) - 1;
-                int xColumna = columna1 + Convert.ToInt32(ColumnIndex) - 1;
-                return new Range(hoja, xFila, xColumna, xFila, xColumna);
-            }
             set { hoja.Escribir(fila1 + Convert.ToInt32(RowIndex) - 1, columna1 + Convert.ToInt32(ColumnIndex) - 1, value); }
         }
 
