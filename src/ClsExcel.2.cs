@@ -39,6 +39,8 @@ namespace ObroTor
             Excel2.Worksheet missSheet = null;
             Excel2.Range missCells = null;
             Excel2.Range missRange = null;
+            Microsoft.Office.Interop.Excel.Range myRange = null;
+            Microsoft.Office.Interop.Excel.Borders borders = null;
 
             try
             {
@@ -218,9 +220,11 @@ namespace ObroTor
                 // Datos del Detalle de Factura
                 if (xDetalles >= 1)     // Existe Detalle
                 {
-                    // Each item takes two rows, starting at row 18 (18, 20, 22…). eDetalle must
-                    // hold at least xDetalles entries. With zero or fewer, no rows are written.
-                    for (short k = 0; k < xDetalles; k++)
+                    // Each item takes two rows, starting at row 18 (18, 20, 22…); they stop above
+                    // the totals at row 38, so ten items fit and any more are left out. eDetalle
+                    // must hold at least xDetalles entries. With zero or fewer, no rows are
+                    // written.
+                    for (short k = 0; k < xDetalles && xF < 38; k++)
                     {
                         missCells[xF, 1] = eDetalle[k].Codigo;
                         missCells[xF, 3] = eDetalle[k].Cantidad;
@@ -235,10 +239,10 @@ namespace ObroTor
                     }
                 }
 
-                // Pipe-separated summary text that is encoded into the picture. ToString("0.00")
-                // follows the current culture, so the decimal separator may be a comma. Dots are
-                // taken out of Emision, so "25.03.2024" becomes "25032024".
-                string xResumen = ClsParametros.Emp_Ruc.Trim() + "|03|" + xSerie.Trim() + "|" + xCorrelativo.Trim() + "|" + System.Convert.ToDouble(eFactura.Subtotal).ToString("0.00") + "|" + System.Convert.ToDouble(eFactura.Total).ToString("0.00") + "|" + eFactura.Emision.Replace(".", "").Trim() + "|" + 6 + "|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
+                // Pipe-separated summary text that is encoded into the picture. The amounts have
+                // two decimals and a decimal point in any culture. Dots are taken out of Emision,
+                // so "25.03.2024" becomes "25032024".
+                string xResumen = ClsParametros.Emp_Ruc.Trim() + "|03|" + xSerie.Trim() + "|" + xCorrelativo.Trim() + "|" + System.Convert.ToDouble(eFactura.Subtotal).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + System.Convert.ToDouble(eFactura.Total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + eFactura.Emision.Replace(".", "").Trim() + "|" + 6 + "|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
                 GenerarCBB(xResumen, 200);
 
                 missRange = missCells.get_Range("G52", "H57");
@@ -249,7 +253,8 @@ namespace ObroTor
                 // in effect for both steps.
                 missSheet.Shapes.AddPicture(Application.StartupPath + "\\Plantillas\\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(missRange.Left.ToString()), float.Parse(missRange.Top.ToString()), float.Parse(missRange.Width.ToString()), float.Parse(missRange.Height.ToString()));
                 // Imagen de Logo
-                if (File.Exists(ClsParametros.Loc_Imagen))
+                // When Emp_Plantilla is neither 1 nor 2, there is no logo.
+                if (File.Exists(ClsParametros.Loc_Imagen) && (ClsParametros.Emp_Plantilla == 1 || ClsParametros.Emp_Plantilla == 2))
                 {
                     if (ClsParametros.Emp_Plantilla == 1)
                     {
@@ -261,8 +266,6 @@ namespace ObroTor
                         missRange = missCells.get_Range("A1", "C7");
                     }
 
-                    // When Emp_Plantilla is neither 1 nor 2, missRange still points at G52:H57 and
-                    // the logo is placed over the summary picture.
                     missSheet.Shapes.AddPicture(ClsParametros.Loc_Imagen, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(missRange.Left.ToString()), float.Parse(missRange.Top.ToString()), float.Parse(missRange.Width.ToString()), float.Parse(missRange.Height.ToString()));
                 }
 
@@ -275,9 +278,6 @@ namespace ObroTor
                 int eR = ClsParametros.Emp_ColorR;
                 int eG = ClsParametros.Emp_ColorG;
                 int eB = ClsParametros.Emp_ColorB;
-
-                Microsoft.Office.Interop.Excel.Range myRange = null;
-                Microsoft.Office.Interop.Excel.Borders borders = null;
 
                 // The company colour shades the document box header and colours the custody link
                 // text in A64.
@@ -347,15 +347,15 @@ namespace ObroTor
                         {
                             missSheet.PrintOutEx(oMissing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
                         }
-                        // File.Delete does not throw when the file is absent. The old PDF is
-                        // removed before ExportAsFixedFormat writes the new one.
-                        File.Delete(ClsParametros.Loc_ArchivoFinal);
                         string vRptOrigen = ClsParametros.Loc_Destino + "\\FE" + ClsParametros.Emp_Ruc + "\\TEMP\\" + xNombre;
                         string vRptDestino = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
                         // The XML is copied from the TEMP folder next to the PDF under the same
                         // name, overwriting any earlier copy. A missing source file throws, and
-                        // the catch skips the export.
+                        // the catch skips the export and keeps the old PDF.
                         System.IO.File.Copy(vRptOrigen, vRptDestino, true);   // Mueve de TEMP a Factura Destino XML
+                        // File.Delete does not throw when the file is absent. The old PDF is
+                        // removed before ExportAsFixedFormat writes the new one.
+                        File.Delete(ClsParametros.Loc_ArchivoFinal);
 
                         missApp.DisplayAlerts = false;
 
@@ -382,6 +382,21 @@ namespace ObroTor
             finally
             {
                 // Release COM objects to ensure Excel closes
+                if (borders != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(borders);
+                    borders = null;
+                }
+                if (myRange != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(myRange);
+                    myRange = null;
+                }
+                if (missRange != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missRange);
+                    missRange = null;
+                }
                 if (missCells != null)
                 {
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missCells);
@@ -404,6 +419,13 @@ namespace ObroTor
                 }
                 if (missApp != null)
                 {
+                    // Excel is quit, with its workbook discarded unsaved, unless it is left shown
+                    // to the user: the preview, or the export with xExcel set.
+                    if (!missApp.Visible)
+                    {
+                        missApp.DisplayAlerts = false;
+                        missApp.Quit();
+                    }
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missApp);
                     missApp = null;
                 }

@@ -46,6 +46,8 @@ namespace ObroTor
             Microsoft.Office.Interop.Excel.Range excelRange = null;
             Microsoft.Office.Interop.Excel.Shapes ms = null;
             Microsoft.Office.Interop.Excel.Range oRange = null;
+            Microsoft.Office.Interop.Excel.Range xRange = null;
+            Microsoft.Office.Interop.Excel.Borders oBorders = null;
 
             try
             {
@@ -145,10 +147,11 @@ namespace ObroTor
                 }
 
                 // Each item takes two rows starting at row 21, so the n-th item lands on row 21 +
-                // 2n. xDetalles must not exceed eDetalle.Count or the indexer throws.
+                // 2n. The rows stop above the totals at row 41, so ten items fit and any more are
+                // left out. xDetalles must not exceed eDetalle.Count or the indexer throws.
                 if (xDetalles >= 1)
                 {
-                    for (short i = 0; i < xDetalles; i++)
+                    for (short i = 0; i < xDetalles && Linea < 41; i++)
                     {
                         excelRange.Cells[Linea, 1] = eDetalle[i].Codigo;
                         excelRange.Cells[Linea, 3] = eDetalle[i].Cantidad;
@@ -165,7 +168,7 @@ namespace ObroTor
 
                 // The QR text joins its fields with "|" in a fixed order. Subtotal and Total are
                 // reformatted to two decimals, and dots are removed from the issue date.
-                string xQR = ClsParametros.Emp_Ruc.Trim() + "|" + "01" + "|" + xSerie.Trim() + "|" + xFolio.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00") + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00") + "|" + eFactura.Emision.Replace(".", "").Trim() + "|" + "6" + "|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
+                string xQR = ClsParametros.Emp_Ruc.Trim() + "|" + "07" + "|" + xSerie.Trim() + "|" + xFolio.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + eFactura.Emision.Replace(".", "").Trim() + "|" + "6" + "|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
                 // GenerarCBB must finish before the picture is added below, since AddPicture reads
                 // Plantillas\hash.png from disk.
                 GenerarCBB(xQR, 200);
@@ -176,9 +179,8 @@ namespace ObroTor
                 // the template's column widths and row heights.
                 ms.AddPicture(System.Windows.Forms.Application.StartupPath + "\\Plantillas\\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, Convert.ToSingle(oRange.Left.ToString()), Convert.ToSingle(oRange.Top.ToString()), Convert.ToSingle(oRange.Width.ToString()), Convert.ToSingle(oRange.Height.ToString()));
 
-                // The logo is optional. When Emp_Plantilla is neither 1 nor 2, oRange still points
-                // at the QR block, so the logo is drawn over it.
-                if (System.IO.File.Exists(ClsParametros.Loc_Imagen))
+                // The logo is optional, and there is none when Emp_Plantilla is neither 1 nor 2.
+                if (System.IO.File.Exists(ClsParametros.Loc_Imagen) && (ClsParametros.Emp_Plantilla == 1 || ClsParametros.Emp_Plantilla == 2))
                 {
                     if (ClsParametros.Emp_Plantilla == 1)
                         oRange = excelRange.get_Range("A1", "F4");
@@ -196,9 +198,6 @@ namespace ObroTor
                 int R = ClsParametros.Emp_ColorR;
                 int G = ClsParametros.Emp_ColorG;
                 int B = ClsParametros.Emp_ColorB;
-
-                Microsoft.Office.Interop.Excel.Range xRange;
-                Microsoft.Office.Interop.Excel.Borders oBorders;
 
                 // R, G and B are passed straight to Color.FromArgb, which throws for values
                 // outside 0 to 255.
@@ -261,15 +260,15 @@ namespace ObroTor
                     case 2:
                         if(xDirecto)
                             excelWorksheet.PrintOutEx();
-                        // Any earlier PDF is deleted first so the export replaces it. File.Delete
-                        // does not throw when the file is absent.
-                        File.Delete(ClsParametros.Loc_ArchivoFinal);
                         string xArchivo, xZIP;
                         xArchivo = ClsParametros.Loc_Destino + "\\FE" + ClsParametros.Emp_Ruc + "\\TEMP\\" + xNombre;
                         // The signed XML is copied from the TEMP folder under the same base name
                         // as the PDF, and an existing copy is overwritten.
                         xZIP = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
                         File.Copy(xArchivo, xZIP, true);
+                        // Then any earlier PDF is deleted so the export replaces it. File.Delete
+                        // does not throw when the file is absent.
+                        File.Delete(ClsParametros.Loc_ArchivoFinal);
                         // Alerts are turned off so that Excel does not raise prompts during the
                         // export.
                         excelApp.DisplayAlerts = false;
@@ -291,9 +290,28 @@ namespace ObroTor
             }
             finally
             {
-                // COM wrappers are released from the innermost to the outermost. The Application
-                // is released but Quit is never called, so Excel's process ends only when no other
-                // references remain.
+                // COM wrappers are released from the innermost to the outermost, and Excel's
+                // process ends when no references remain.
+                if (oBorders != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oBorders);
+                    oBorders = null;
+                }
+                if (xRange != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xRange);
+                    xRange = null;
+                }
+                if (oRange != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oRange);
+                    oRange = null;
+                }
+                if (ms != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(ms);
+                    ms = null;
+                }
                 if (excelRange != null)
                 {
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(excelRange);
@@ -316,6 +334,13 @@ namespace ObroTor
                 }
                 if (excelApp != null)
                 {
+                    // Excel is quit, with its workbook discarded unsaved, unless it is left shown
+                    // to the user: the preview, or the export with xExcel set.
+                    if (!excelApp.Visible)
+                    {
+                        excelApp.DisplayAlerts = false;
+                        excelApp.Quit();
+                    }
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(excelApp);
                     excelApp = null;
                 }

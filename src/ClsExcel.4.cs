@@ -37,6 +37,8 @@ namespace ObroTor
             Microsoft.Office.Interop.Excel.Worksheet objHoja = null;
             Microsoft.Office.Interop.Excel.Range objHRango = null;
             Microsoft.Office.Interop.Excel.Range objCRango = null;
+            Microsoft.Office.Interop.Excel.Range objRango = null;
+            Microsoft.Office.Interop.Excel.Borders objBordes = null;
             try
             {
                 objApp = new Microsoft.Office.Interop.Excel.Application();
@@ -159,7 +161,7 @@ namespace ObroTor
                 //CBBRA
                 string xCadenaBB = "";
 
-                xCadenaBB = ClsParametros.Emp_Ruc.Trim() + "|" + "01" + "|" + Serie.Trim() + "|" + Numero.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00") + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00") + "|" + eFactura.Emision.Replace(".", "").Trim() + "|6|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
+                xCadenaBB = ClsParametros.Emp_Ruc.Trim() + "|" + "09" + "|" + Serie.Trim() + "|" + Numero.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + eFactura.Emision.Replace(".", "").Trim() + "|6|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
                 // GenerarCBB must write Plantillas\hash.png before the next call, because
                 // AddPicture reads the image from that fixed path.
                 GenerarCBB(xCadenaBB, 200);
@@ -169,9 +171,9 @@ namespace ObroTor
                 // rows' heights or columns' widths resizes the QR code.
                 objHoja.Shapes.AddPicture(Application.StartupPath + @"\Plantillas\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, float.Parse(objCRango.Left.ToString()), float.Parse(objCRango.Top.ToString()), float.Parse(objCRango.Width.ToString()), float.Parse(objCRango.Height.ToString()));
 
-                // The logo is added only when the file exists, so a missing logo leaves the area
-                // blank and does not fail.
-                if (System.IO.File.Exists(ClsParametros.Loc_Imagen))
+                // The logo is added only when the file exists and the layout is 1 or 2, so a
+                // missing logo leaves the area blank and does not fail.
+                if (System.IO.File.Exists(ClsParametros.Loc_Imagen) && (ClsParametros.Emp_Plantilla == 1 || ClsParametros.Emp_Plantilla == 2))
                 {
                     if (ClsParametros.Emp_Plantilla == 1)
                     {
@@ -191,9 +193,6 @@ namespace ObroTor
                 Int32 Red = ClsParametros.Emp_ColorR;
                 Int32 Green = ClsParametros.Emp_ColorG;
                 Int32 Blue = ClsParametros.Emp_ColorB;
-
-                Microsoft.Office.Interop.Excel.Range objRango = null;
-                Microsoft.Office.Interop.Excel.Borders objBordes = null;
 
                 //Colores
                 objRango = objHRango.get_Range("J3", "Q4");
@@ -310,13 +309,13 @@ namespace ObroTor
                         {
                             objHoja.PrintOutEx(oMissing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                         }
-                        // The old PDF is deleted first; File.Delete does nothing if it does not
-                        // exist. Copy overwrites the XML and throws if the TEMP source named by
-                        // xNombre is missing.
-                        System.IO.File.Delete(ClsParametros.Loc_ArchivoFinal);
+                        // Copy overwrites the XML and throws if the TEMP source named by xNombre
+                        // is missing. Then the old PDF is deleted; File.Delete does nothing if it
+                        // does not exist.
                         string _ARCHIVO = ClsParametros.Loc_Destino + @"\FE" + ClsParametros.Emp_Ruc + @"\TEMP\" + xNombre;
                         string _XML = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".XML");
                         System.IO.File.Copy(_ARCHIVO, _XML, true);
+                        System.IO.File.Delete(ClsParametros.Loc_ArchivoFinal);
 
                         objApp.DisplayAlerts = false;
                         // The Replace on ".xls" never matches the upper-cased path, so the export
@@ -344,9 +343,23 @@ namespace ObroTor
             }
             finally
             {
-                // The COM references are released from the innermost to the outermost. Excel is
-                // never told to Quit here, so the process ends only once every reference,
-                // including the ranges not released here, is gone.
+                // The COM references are released from the innermost to the outermost, and the
+                // process ends once every reference is gone.
+                if (objBordes != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(objBordes);
+                    objBordes = null;
+                }
+                if (objRango != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(objRango);
+                    objRango = null;
+                }
+                if (objCRango != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(objCRango);
+                    objCRango = null;
+                }
                 if (objHRango != null)
                 {
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(objHRango);
@@ -369,6 +382,13 @@ namespace ObroTor
                 }
                 if (objApp != null)
                 {
+                    // Excel is quit, with its workbook discarded unsaved, unless it is left shown
+                    // to the user: the preview, or the export with xExcel set.
+                    if (!objApp.Visible)
+                    {
+                        objApp.DisplayAlerts = false;
+                        objApp.Quit();
+                    }
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(objApp);
                     objApp = null;
                 }

@@ -35,6 +35,7 @@ namespace ObroTor
             Excel._Worksheet hoja = null;
             Excel.Range Rango = null;
             Excel.Range myRange = null;
+            Excel.Borders fuente = null;
 
             try
             {
@@ -227,9 +228,10 @@ namespace ObroTor
                 if (xDetalles >= 1)
                 {
                     // Each item takes two rows, starting at row 18, so item i goes on row 18 +
-                    // 2*i. Rows are not bounded here, so a long list runs into the totals block
-                    // that starts at row 48. xDetalles must not exceed eDetalle.Count.
-                    for (short i = 0; i < xDetalles; i++)
+                    // 2*i. The rows stop above the totals block that starts at row 48, so fifteen
+                    // items fit and any more are left out. xDetalles must not exceed
+                    // eDetalle.Count.
+                    for (short i = 0; i < xDetalles && col < 48; i++)
                     {
                         Rango.Cells[col, 1] = eDetalle[i].Codigo;
                         Rango.Cells[col, 3] = eDetalle[i].Cantidad;
@@ -247,17 +249,16 @@ namespace ObroTor
                 String strCodBarra;
                 // The fields are pipe separated: issuer RUC, type 01, series, number, subtotal,
                 // total, issue date without dots, document type 6, customer RUC and hash. Subtotal
-                // and total are formatted with two decimals using the current culture.
-                strCodBarra = ClsParametros.Emp_Ruc.Trim() + "|01" + "|" + serie.Trim() + "|" + correlativo.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00") + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00") + "|" + eFactura.Emision.Replace(".", "").Trim() + "|6|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
+                // and total are formatted with two decimals and a decimal point in any culture.
+                strCodBarra = ClsParametros.Emp_Ruc.Trim() + "|01" + "|" + serie.Trim() + "|" + correlativo.Trim() + "|" + Convert.ToDouble(eFactura.Subtotal).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + Convert.ToDouble(eFactura.Total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + eFactura.Emision.Replace(".", "").Trim() + "|6|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
                 // GenerarCBB is expected to write Plantillas\hash.png, which the next call then
                 // places over G62:H70.
                 GenerarCBB(strCodBarra, 200);
                 myRange = Rango.get_Range("G62", "H70");
                 hoja.Shapes.AddPicture(Application.StartupPath + "\\Plantillas\\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, float.Parse(myRange.Left.ToString()), float.Parse(myRange.Top.ToString()), float.Parse(myRange.Width.ToString()), float.Parse(myRange.Height.ToString()));
                 // The logo is placed only when the image file exists. Its target range depends on
-                // the template. For any other template number, myRange still points at the QR
-                // range.
-                if (File.Exists(ClsParametros.Loc_Imagen))
+                // the template, and any other template number has no logo.
+                if (File.Exists(ClsParametros.Loc_Imagen) && (ClsParametros.Emp_Plantilla == 1 || ClsParametros.Emp_Plantilla == 2))
                 {
                     if (ClsParametros.Emp_Plantilla == 1)
                     {
@@ -280,7 +281,6 @@ namespace ObroTor
                 int db2 = ClsParametros.Emp_ColorG;
                 int db3 = ClsParametros.Emp_ColorB;
                 myRange = null;
-                Excel.Borders fuente;
                 myRange = Rango.get_Range("I3", "S4");
                 myRange.Interior.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
@@ -345,13 +345,13 @@ namespace ObroTor
                         {
                             ((Excel._Worksheet)hoja).PrintOutEx(Nulo);
                         }
-                        // The old PDF is deleted before the export so the new one replaces it. The
-                        // XML is copied from the TEMP folder, under the name xNombre, to the same
-                        // base name with ".xml".
-                        File.Delete(ClsParametros.Loc_ArchivoFinal);
+                        // The XML is copied from the TEMP folder, under the name xNombre, to the
+                        // same base name with ".xml". Then the old PDF is deleted before the export
+                        // so the new one replaces it.
                         string xTemporal = ClsParametros.Loc_Destino + "\\FE" + ClsParametros.Emp_Ruc + "\\" + "TEMP" + "\\" + xNombre;
                         string xOriginal = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
                         File.Copy(xTemporal, xOriginal, true);
+                        File.Delete(ClsParametros.Loc_ArchivoFinal);
                         excel.DisplayAlerts = false;
                         wb.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, ClsParametros.Loc_ArchivoFinal.Replace(".xls", ".pdf"));
                         // When xExcel is set, the workbook stays open and visible. The references
@@ -376,7 +376,17 @@ namespace ObroTor
             {
                 // Release order goes from the innermost object to the application: range, sheet,
                 // workbook, collection, then Excel. Release every COM reference that is kept, or
-                // the Excel process may not exit. myRange is not released here.
+                // the Excel process may not exit.
+                if (fuente != null)
+                {
+                    Marshal.FinalReleaseComObject(fuente);
+                    fuente = null;
+                }
+                if (myRange != null)
+                {
+                    Marshal.FinalReleaseComObject(myRange);
+                    myRange = null;
+                }
                 if (Rango != null)
                 {
                     Marshal.FinalReleaseComObject(Rango);
@@ -399,6 +409,13 @@ namespace ObroTor
                 }
                 if (excel != null)
                 {
+                    // Excel is quit, with its workbook discarded unsaved, unless it is left shown
+                    // to the user: the preview, or the export with xExcel set.
+                    if (!excel.Visible)
+                    {
+                        excel.DisplayAlerts = false;
+                        excel.Quit();
+                    }
                     Marshal.FinalReleaseComObject(excel);
                     excel = null;
                 }

@@ -49,6 +49,8 @@ namespace ObroTor
             Worksheet xlWorkSheet = null;
             Range xlRange1 = null;
             Range romRange1 = null;
+            Microsoft.Office.Interop.Excel.Range oRg_23 = null;
+            Microsoft.Office.Interop.Excel.Borders border = null;
 
 
             try
@@ -79,8 +81,6 @@ namespace ObroTor
                 int azul = 198;
 
 
-                Microsoft.Office.Interop.Excel.Range oRg_23;
-                Microsoft.Office.Interop.Excel.Borders border;
 
 
                 //PINTA CELLS
@@ -170,8 +170,17 @@ namespace ObroTor
             {
           
                     // References are released from the innermost object outward, ending with the
-                    // application. The application is never quit here, so Excel stays running with
-                    // the workbook open after preview.
+                    // application. After the preview Excel stays running with the workbook open.
+                    if (border != null)
+                    {
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(border);
+                        border = null;
+                    }
+                    if (oRg_23 != null)
+                    {
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oRg_23);
+                        oRg_23 = null;
+                    }
                     if (xlRange1 != null)
                     {
                         System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xlRange1);
@@ -196,6 +205,13 @@ namespace ObroTor
 
                     if (xlApp != null)
                     {
+                        // Excel is quit, with its workbook discarded unsaved, unless it is left
+                        // shown to the user on the preview.
+                        if (!xlApp.Visible)
+                        {
+                            xlApp.DisplayAlerts = false;
+                            xlApp.Quit();
+                        }
                         System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xlApp);
                         xlApp = null;
                     }

@@ -104,8 +104,12 @@ namespace ObroTor
 
             finally
             {
-                // Each COM reference is released in reverse order of acquisition. romRange1 is not
-                // released here.
+                // Each COM reference is released in reverse order of acquisition.
+                if (romRange1 != null)
+                {
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(romRange1);
+                    romRange1 = null;
+                }
                 if (xlRange != null)
                 {
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xlRange);
@@ -128,6 +132,13 @@ namespace ObroTor
                 }
                 if (xlApp != null)
                 {
+                    // Excel is quit, with its workbook discarded unsaved, unless it is left shown
+                    // to the user on the preview.
+                    if (!xlApp.Visible)
+                    {
+                        xlApp.DisplayAlerts = false;
+                        xlApp.Quit();
+                    }
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xlApp);
                     xlApp = null;
                 }

@@ -79,6 +79,14 @@ namespace Microsoft.Office.Interop.Excel
         {
             get { return workbooks; }
         }
+
+        /// <summary>
+        /// Ends Excel: writes a line saying so to standard output, after any listing.
+        /// </summary>
+        public void Quit()
+        {
+            Console.Out.WriteLine("== Excel cerrado ==");
+        }
     }
 
     public class Application : _Application

@@ -18,6 +18,8 @@ namespace ObroTor.Tests
     {
         private const string Ruc = "20000000001";
         private static readonly string Carpeta = Path.Combine("SALIDA", "FE" + Ruc);
+        // What Excel's stand-in writes when the document quits it.
+        private const string ExcelCerrado = "== Excel cerrado ==";
 
         public DocumentosTests()
         {
@@ -57,8 +59,9 @@ namespace ObroTor.Tests
         {
             File.WriteAllText(Path.Combine(Carpeta, "TEMP", "F01.xml"), "<Invoice>F001-123</Invoice>");
 
-            ClsExcel.DocFE01(false, "F001-123", "F01.xml", Factura("20123456789", "1593.00", "qr+hash="), 2, Detalles("2", "600.00"), 2, 0, false, false);
+            string xSalida = Vista(() => ClsExcel.DocFE01(false, "F001-123", "F01.xml", Factura("20123456789", "1593.00", "qr+hash="), 2, Detalles("2", "600.00"), 2, 0, false, false));
 
+            Assert.Contains(ExcelCerrado, xSalida);
             string xListado = File.ReadAllText(Path.Combine(Carpeta, "F001-123.PDF"));
             Assert.Contains("I1\tRUC : " + Ruc + "\n", xListado);
             Assert.Contains("I5\tNro : F001-00000123\n", xListado);
@@ -75,7 +78,7 @@ namespace ObroTor.Tests
             Assert.Contains("A60\tBanco de la Nación: 00-000-123456\n", xListado);
             Assert.Contains("A61\tResumen: qr+hash=\n", xListado);
             Assert.Equal("<Invoice>F001-123</Invoice>", File.ReadAllText(Path.Combine(Carpeta, "F001-123.xml")));
-            AssertCodigoQR(xListado, "G62:H70");
+            AssertCodigoQR(xListado, "G62:H70", Ruc + "|01|F001|00000123|1350.00|1593.00|2026-12-14|6|20123456789|qr+hash=");
         }
 
         [Fact]
@@ -88,6 +91,7 @@ namespace ObroTor.Tests
             string xListado = Vista(() => ClsExcel.DocFE01(false, "F001-123", "F01.xml", xFactura, 2, Detalles("2", "600.00"), 0, 0, false, false));
 
             Assert.Contains("== Vista previa: 01Factura.xlt ==", xListado);
+            Assert.DoesNotContain(ExcelCerrado, xListado);
             Assert.Contains("M13\tDOLARES AMERICANOS\n", xListado);
             Assert.Contains("P51\t$\n", xListado);
             Assert.Contains("filas ocultas: 55,56,57\n", xListado);
@@ -106,14 +110,39 @@ namespace ObroTor.Tests
         }
 
         [Fact]
+        public void DocFE01_impresa_con_dieciseis_detalles_deja_los_totales_y_cierra_Excel()
+        {
+            string xListado = Vista(() => ClsExcel.DocFE01(false, "F001-123", "F01.xml", Factura("20123456789", "1593.00", "h"), 16, Lineas(16), 1, 0, false, false));
+
+            Assert.Contains("== Impresion: 01Factura.xlt ==", xListado);
+            // The template holds fifteen lines, rows 18 to 46, above the totals.
+            Assert.Contains("D46\tPRODUCTO 15\n", xListado);
+            Assert.Contains("Q48\t1,350.00\n", xListado);
+            Assert.DoesNotContain("PRODUCTO 16", xListado);
+            Assert.EndsWith(ExcelCerrado + "\n", xListado);
+        }
+
+        [Fact]
+        public void DocFE01_exportada_con_xExcel_deja_Excel_abierto()
+        {
+            File.WriteAllText(Path.Combine(Carpeta, "TEMP", "F01.xml"), "<Invoice/>");
+
+            string xSalida = Vista(() => ClsExcel.DocFE01(false, "F001-124", "F01.xml", Factura("20123456789", "1593.00", "h"), 2, Detalles("2", "600.00"), 2, 0, true, false));
+
+            Assert.True(File.Exists(Path.Combine(Carpeta, "F001-124.PDF")));
+            Assert.DoesNotContain(ExcelCerrado, xSalida);
+        }
+
+        [Fact]
         public void DocFE07_exporta_la_nota_de_credito_y_copia_el_xml()
         {
             File.WriteAllText(Path.Combine(Carpeta, "TEMP", "F07.xml"), "<CreditNote/>");
             ClsEstructura.Factura xFactura = Factura("20123456789", "1593.00", "h07");
             xFactura.Numero = "FC01-7";
 
-            ClsExcel.DocFE07("FC01-7", "F07.xml", xFactura, 2, Detalles("2", "600.00"), 2, 0, false, false);
+            string xSalida = Vista(() => ClsExcel.DocFE07("FC01-7", "F07.xml", xFactura, 2, Detalles("2", "600.00"), 2, 0, false, false));
 
+            Assert.Contains(ExcelCerrado, xSalida);
             string xListado = File.ReadAllText(Path.Combine(Carpeta, "FC01-7.PDF"));
             Assert.Contains("I5\tNro : FC01-00000007\n", xListado);
             Assert.Contains("B12\tRUC : 20123456789\n", xListado);
@@ -124,7 +153,7 @@ namespace ObroTor.Tests
             Assert.Contains("O43\tS/\n", xListado);
             Assert.Contains("A52\tResumen: h07\n", xListado);
             Assert.Equal("<CreditNote/>", File.ReadAllText(Path.Combine(Carpeta, "FC01-7.xml")));
-            AssertCodigoQR(xListado, "G54:H59");
+            AssertCodigoQR(xListado, "G54:H59", Ruc + "|07|FC01|00000007|1350.00|1593.00|2026-12-14|6|20123456789|h07");
         }
 
         [Fact]
@@ -136,14 +165,26 @@ namespace ObroTor.Tests
         }
 
         [Fact]
+        public void DocFE07_con_once_detalles_deja_los_totales()
+        {
+            string xListado = Vista(() => ClsExcel.DocFE07("F001-123", "F07.xml", Factura("20123456789", "1593.00", "h"), 11, Lineas(11), 0, 0, false, false));
+
+            // The template holds ten lines, rows 21 to 39, above the totals.
+            Assert.Contains("D39\tPRODUCTO 10\n", xListado);
+            Assert.Contains("P41\t1350.00\n", xListado);
+            Assert.DoesNotContain("PRODUCTO 11", xListado);
+        }
+
+        [Fact]
         public void DocFE09_exporta_la_guia_con_cantidad_NaN_como_1_y_copia_el_xml()
         {
             File.WriteAllText(Path.Combine(Carpeta, "TEMP", "G09.xml"), "<DespatchAdvice/>");
             ClsEstructura.Factura xFactura = Factura("20123456789", "0", "h09");
             xFactura.Numero = "T001-45";
 
-            ClsExcel.DocFE09("T001-45", "G09.xml", xFactura, 2, Detalles("NaN", "600.00"), 2, 0, false, false);
+            string xSalida = Vista(() => ClsExcel.DocFE09("T001-45", "G09.xml", xFactura, 2, Detalles("NaN", "600.00"), 2, 0, false, false));
 
+            Assert.Contains(ExcelCerrado, xSalida);
             string xListado = File.ReadAllText(Path.Combine(Carpeta, "T001-45.PDF"));
             Assert.Contains("J1\tRUC : " + Ruc + "\n", xListado);
             Assert.Contains("J5\tNro : T001-00000045\n", xListado);
@@ -156,7 +197,7 @@ namespace ObroTor.Tests
             Assert.Contains("A23\t2\n", xListado);
             Assert.Contains("O23\t1\n", xListado);
             Assert.Equal("<DespatchAdvice/>", File.ReadAllText(Path.Combine(Carpeta, "T001-45.XML")));
-            AssertCodigoQR(xListado, "G59:J64");
+            AssertCodigoQR(xListado, "G59:J64", Ruc + "|09|T001|00000045|1350.00|0.00|2026-12-14|6|20123456789|h09");
         }
 
         [Fact]
@@ -165,6 +206,7 @@ namespace ObroTor.Tests
             string xListado = Vista(() => ClsExcel.DocColor());
 
             Assert.Contains("== Vista previa: Factura.xlt ==", xListado);
+            Assert.DoesNotContain(ExcelCerrado, xListado);
             Assert.Contains("I3:R4 interior RGB(200,50,198)\n", xListado);
         }
 
@@ -174,6 +216,7 @@ namespace ObroTor.Tests
             string xListado = Vista(() => ClsExcelBasico.DocRefer("F001-1"));
 
             Assert.Contains("== Vista previa: 01Factura.xlt ==", xListado);
+            Assert.DoesNotContain(ExcelCerrado, xListado);
             Assert.Contains("D1\tEMPRESA DEMO S.A.\n", xListado);
             Assert.Contains("D2\tAV. PRINCIPAL 100\n", xListado);
             Assert.Contains("D4\tLIMA - LIMA - MIRAFLORES\n", xListado);
@@ -212,6 +255,16 @@ namespace ObroTor.Tests
             };
         }
 
+        private static List<ClsDetalles> Lineas(int xCuantas)
+        {
+            List<ClsDetalles> xDetalles = new List<ClsDetalles>();
+            for (int i = 1; i <= xCuantas; i++)
+            {
+                xDetalles.Add(new ClsDetalles("P" + i, "1", "", "PRODUCTO " + i, "10.00", "0"));
+            }
+            return xDetalles;
+        }
+
         private static string Vista(Action xDocumento)
         {
             TextWriter xAnterior = Console.Out;
@@ -228,21 +281,16 @@ namespace ObroTor.Tests
             return xSalida.ToString().Replace("\r\n", "\n");
         }
 
-        private static void AssertCodigoQR(string xListado, string xRango)
+        private static void AssertCodigoQR(string xListado, string xRango, string xTexto)
         {
             string xImagen = Application.StartupPath + "\\Plantillas\\hash.png";
             Assert.Contains("imagen " + xRango + " " + xImagen + "\n", xListado);
             using (Bitmap xCodigo = new Bitmap(new MemoryStream(File.ReadAllBytes(xImagen))))
             {
-                // A white quiet zone, then the dark finder pattern on the diagonal.
+                // A white quiet zone around a code that reads back as the document's text.
                 Assert.Equal(200, xCodigo.Width);
                 Assert.Equal(Color.White.ToArgb(), xCodigo.GetPixel(0, 0).ToArgb());
-                int xOscuro = 0;
-                while (xOscuro < 50 && xCodigo.GetPixel(xOscuro, xOscuro).ToArgb() != Color.Black.ToArgb())
-                {
-                    xOscuro++;
-                }
-                Assert.True(xOscuro < 50);
+                Assert.Equal(xTexto, new ZXing.BarcodeReader().Decode(xCodigo).Text);
             }
         }
     }
