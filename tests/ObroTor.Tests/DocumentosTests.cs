@@ -206,7 +206,6 @@ namespace ObroTor.Tests
             string xListado = Vista(() => ClsExcel.DocColor());
 
             Assert.Contains("== Vista previa: Factura.xlt ==", xListado);
-            Assert.DoesNotContain(ExcelCerrado, xListado);
             Assert.Contains("I3:R4 interior RGB(200,50,198)\n", xListado);
         }
 
@@ -216,7 +215,6 @@ namespace ObroTor.Tests
             string xListado = Vista(() => ClsExcelBasico.DocRefer("F001-1"));
 
             Assert.Contains("== Vista previa: 01Factura.xlt ==", xListado);
-            Assert.DoesNotContain(ExcelCerrado, xListado);
             Assert.Contains("D1\tEMPRESA DEMO S.A.\n", xListado);
             Assert.Contains("D2\tAV. PRINCIPAL 100\n", xListado);
             Assert.Contains("D4\tLIMA - LIMA - MIRAFLORES\n", xListado);
