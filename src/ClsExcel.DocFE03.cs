@@ -7,7 +7,7 @@ using System.Data;
 using System.IO;
 using System.Drawing;
 using Color = System.Drawing.Color;
-using Excel2 = Microsoft.Office.Interop.Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace ObroTor
 {
@@ -25,40 +25,38 @@ namespace ObroTor
             // The default printer is set first, so the PrintOutEx calls, which name no printer, go
             // to Loc_ImpNormal.
             ClsAPIs.myPrinters.SetDefaultPrinter(ClsParametros.Loc_ImpNormal);
-            DataTable eC46_AFT = new DataTable();
-            DataTable eC46_BBR = new DataTable();
             object oMissing = System.Reflection.Missing.Value;
             String xArchivo = "";
             DateTime xFEmision;
             int xF = 18;
             string xSimbolo = "S/";
 
-            Excel2.Application missApp = null;
-            Excel2.Workbook missBook = null;
-            Excel2.Workbooks missWorks = null;
-            Excel2.Worksheet missSheet = null;
-            Excel2.Range missCells = null;
-            Excel2.Range missRange = null;
+            Excel.Application xAplicacion = null;
+            Excel.Workbook xLibro = null;
+            Excel.Workbooks xLibros = null;
+            Excel.Worksheet xHoja = null;
+            Excel.Range xCeldas = null;
+            Excel.Range xRango = null;
             Microsoft.Office.Interop.Excel.Range myRange = null;
             Microsoft.Office.Interop.Excel.Borders borders = null;
 
             try
             {
-                missApp = (Excel2.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
-                missApp.Visible = false;
+                xAplicacion = (Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                xAplicacion.Visible = false;
                 if (ClsParametros.Loc_Excel == "1")
                 {
                     // Excel is shown only while the template opens, and only when Loc_Excel is
                     // "1". It is hidden again right after.
-                    missApp.Visible = true;   // Activa Excel para procesamiento de archivos.
+                    xAplicacion.Visible = true;   // Activa Excel para procesamiento de archivos.
                 }
-                missWorks = missApp.Workbooks;
+                xLibros = xAplicacion.Workbooks;
                 xArchivo = Application.StartupPath + "\\Plantillas\\03Boleta.xlt";
-                missBook = missWorks.Open(xArchivo, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+                xLibro = xLibros.Open(xArchivo, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
 
-                missApp.Visible = false;
-                missSheet = (Excel2.Worksheet)missBook.ActiveSheet;
-                missCells = missSheet.Cells;
+                xAplicacion.Visible = false;
+                xHoja = (Excel.Worksheet)xLibro.ActiveSheet;
+                xCeldas = xHoja.Cells;
                 // Emision must parse as a date in the current culture, or the whole receipt fails
                 // here.
                 xFEmision = System.Convert.ToDateTime(eFactura.Emision);
@@ -74,50 +72,50 @@ namespace ObroTor
                 {
                     // Template 1 puts the issuer's name, address and location down column A,
                     // starting at row 5.
-                    missRange = missCells.get_Range("A5", "G5");
-                    missRange.Merge(oMissing);
-                    missCells[5, 1] = ClsParametros.Emp_Razon.ToUpper();
-                    missCells[6, 1] = ClsParametros.Emp_Direccion.Trim();
-                    missCells[7, 1] = ClsParametros.Emp_Ubicacion.Trim();
+                    xRango = xCeldas.get_Range("A5", "G5");
+                    xRango.Merge(oMissing);
+                    xCeldas[5, 1] = ClsParametros.Emp_Razon.ToUpper();
+                    xCeldas[6, 1] = ClsParametros.Emp_Direccion.Trim();
+                    xCeldas[7, 1] = ClsParametros.Emp_Ubicacion.Trim();
                 }
 
                 if (ClsParametros.Emp_Plantilla == 2)
                 {
                     // Template 2 puts the issuer's data in column D, rows 1 to 5, beside the logo
                     // area A1:C7.
-                    missRange = missCells.get_Range("D5", "G5");
-                    missRange.Merge(oMissing);
-                    missCells[1, 4] = ClsParametros.Emp_Razon.ToUpper();
-                    missCells[2, 4] = ClsParametros.Emp_Direccion.Trim();
-                    missCells[4, 4] = ClsParametros.Emp_Ubicacion.Trim();
-                    missCells[5, 4] = ClsParametros.Emp_Telefono.Trim();
+                    xRango = xCeldas.get_Range("D5", "G5");
+                    xRango.Merge(oMissing);
+                    xCeldas[1, 4] = ClsParametros.Emp_Razon.ToUpper();
+                    xCeldas[2, 4] = ClsParametros.Emp_Direccion.Trim();
+                    xCeldas[4, 4] = ClsParametros.Emp_Ubicacion.Trim();
+                    xCeldas[5, 4] = ClsParametros.Emp_Telefono.Trim();
                 }
 
-                missCells[1, 9] = "RUC : " + ClsParametros.Emp_Ruc.ToUpper().Trim();
-                missCells[5, 9] = "Nro : " + xSerie.Trim() + "-" + xCorrelativo.Trim();
+                xCeldas[1, 9] = "RUC : " + ClsParametros.Emp_Ruc.ToUpper().Trim();
+                xCeldas[5, 9] = "Nro : " + xSerie.Trim() + "-" + xCorrelativo.Trim();
 
                 // Datos del Cliente y del Comprobante
-                missCells[12, 2] = eFactura.Ruc.Trim();
-                missCells[13, 2] = eFactura.Cliente.Trim();
-                missCells[14, 2] = eFactura.Direccion.Trim();
-                missCells[11, 16] = eFactura.Emision.Trim();
-                missCells[12, 16] = eFactura.Vencimiento.Trim();
-                missCells[13, 16] = "SOLES";
+                xCeldas[12, 2] = eFactura.Ruc.Trim();
+                xCeldas[13, 2] = eFactura.Cliente.Trim();
+                xCeldas[14, 2] = eFactura.Direccion.Trim();
+                xCeldas[11, 16] = eFactura.Emision.Trim();
+                xCeldas[12, 16] = eFactura.Vencimiento.Trim();
+                xCeldas[13, 16] = "SOLES";
 
                 // An unrecognised currency code keeps the SOLES label and the "S/" symbol that
                 // were set before the switch.
                 switch (eFactura.Moneda.Trim().ToUpper())
                 {
                     case "PEN":
-                        missCells[13, 16] = "SOLES";
+                        xCeldas[13, 16] = "SOLES";
                         xSimbolo = "S/";
                         break;
                     case "EUR":
-                        missCells[13, 16] = "EUROS";
+                        xCeldas[13, 16] = "EUROS";
                         xSimbolo = "€";
                         break;
                     case "USD":
-                        missCells[13, 16] = "DOLARES AMERICANOS";
+                        xCeldas[13, 16] = "DOLARES AMERICANOS";
                         xSimbolo = "$";
                         break;
                 }
@@ -125,96 +123,96 @@ namespace ObroTor
                 // The leading apostrophe makes Excel keep the formatted text as it is. The format
                 // is "#,##" followed by Emp_Formato. Example: with ".00", 1234.5 shows as
                 // "1,234.50".
-                missCells[38, 17] = "'" + System.Convert.ToDecimal(eFactura.Subtotal.Trim()).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
-                missCells[40, 17] = "'" + System.Convert.ToDecimal(eFactura.Total.Trim()).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
-                missCells[38, 16] = xSimbolo;
-                missCells[39, 16] = xSimbolo;
-                missCells[40, 16] = xSimbolo;
-                missCells[42, 3] = eFactura.Letras.Trim();
+                xCeldas[38, 17] = "'" + System.Convert.ToDecimal(eFactura.Subtotal.Trim()).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
+                xCeldas[40, 17] = "'" + System.Convert.ToDecimal(eFactura.Total.Trim()).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
+                xCeldas[38, 16] = xSimbolo;
+                xCeldas[39, 16] = xSimbolo;
+                xCeldas[40, 16] = xSimbolo;
+                xCeldas[42, 3] = eFactura.Letras.Trim();
 
                 // Datos Generales
                 if (ClsParametros.Emp_Cuentas == 1)     // Muestra Cuentas
                 {
                     int xBancos = 0;
-                    missCells[44, 1] = "N° Ctas de " + ClsParametros.Emp_Razon.ToUpper().Trim();
-                    // The bank rows are 45 and 46. A missing first bank still advances zFila, so
+                    xCeldas[44, 1] = "N° Ctas de " + ClsParametros.Emp_Razon.ToUpper().Trim();
+                    // The bank rows are 45 and 46. A missing first bank still advances xFila, so
                     // the second bank always lands on row 46 and row 45 is hidden.
-                    int zFila = 45;
+                    int xFila = 45;
                     if (ClsParametros.Emp_IdBanco01 != 0)
                     {
-                        missCells[zFila, 1] = ClsParametros.Emp_Banco01.ToString();
-                        missCells[zFila, 6] = ClsParametros.Emp_Moneda01.ToString();
-                        missCells[zFila, 7] = ClsParametros.Emp_Cuenta01.ToString();
-                        zFila++;
+                        xCeldas[xFila, 1] = ClsParametros.Emp_Banco01.ToString();
+                        xCeldas[xFila, 6] = ClsParametros.Emp_Moneda01.ToString();
+                        xCeldas[xFila, 7] = ClsParametros.Emp_Cuenta01.ToString();
+                        xFila++;
                     }
                     else
                     {
                         xBancos = xBancos + 1;
-                        zFila = zFila + 1;
-                        missRange = missCells.get_Range("A45");
-                        missRange.EntireRow.Hidden = true;
+                        xFila = xFila + 1;
+                        xRango = xCeldas.get_Range("A45");
+                        xRango.EntireRow.Hidden = true;
                     }
                     if (ClsParametros.Emp_IdBanco02 != 0)
                     {
-                        missCells[zFila, 1] = ClsParametros.Emp_Banco02.ToString();
-                        missCells[zFila, 6] = ClsParametros.Emp_Moneda02.ToString();
-                        missCells[zFila, 7] = ClsParametros.Emp_Cuenta02.ToString();
+                        xCeldas[xFila, 1] = ClsParametros.Emp_Banco02.ToString();
+                        xCeldas[xFila, 6] = ClsParametros.Emp_Moneda02.ToString();
+                        xCeldas[xFila, 7] = ClsParametros.Emp_Cuenta02.ToString();
                     }
                     else
                     {
                         xBancos = xBancos + 1;
-                        missRange = missCells.get_Range("A46");
-                        missRange.EntireRow.Hidden = true;
+                        xRango = xCeldas.get_Range("A46");
+                        xRango.EntireRow.Hidden = true;
                     }
                     // Both banks are missing, so the header row 44 is hidden as well and no empty
                     // account block is printed.
                     if (xBancos == 2)
                     {
-                        missRange = missCells.get_Range("A44");
-                        missRange.EntireRow.Hidden = true;
+                        xRango = xCeldas.get_Range("A44");
+                        xRango.EntireRow.Hidden = true;
                     }
                 }
                 else
                 {
-                    missRange = missCells.get_Range("A44", "A46");
-                    missRange.EntireRow.Hidden = true;
+                    xRango = xCeldas.get_Range("A44", "A46");
+                    xRango.EntireRow.Hidden = true;
                 }
 
-                missCells[49, 1] = "Banco de la Nación: " + ClsParametros.Emp_Detraccion;
+                xCeldas[49, 1] = "Banco de la Nación: " + ClsParametros.Emp_Detraccion;
 
                 // Rows 48 and 49 are blanked when the total is 700 or less, or when there is no
                 // Emp_Detraccion account. Otherwise they keep the template text and the account
                 // written above.
                 if (System.Convert.ToDecimal(eFactura.Total.Trim()) <= 700)
                 {
-                    missCells[48, 1] = "";  // Azul
-                    missCells[49, 1] = "";  // Constancia
+                    xCeldas[48, 1] = "";  // Azul
+                    xCeldas[49, 1] = "";  // Constancia
                 }
 
                 if (ClsParametros.Emp_Detraccion.Trim() == "")
                 {
-                    missCells[48, 1] = "";  // Azul
-                    missCells[49, 1] = "";  // Constancia
+                    xCeldas[48, 1] = "";  // Azul
+                    xCeldas[49, 1] = "";  // Constancia
                 }
 
-                missCells[50, 1] = "Resumen: " + eFactura.Hash;   // Resumen
+                xCeldas[50, 1] = "Resumen: " + eFactura.Hash;   // Resumen
 
                 if (System.Convert.ToDecimal(eFactura.Total) < 700)
                 {
-                    missCells[48, 1] = "";  // Azul
-                    missCells[49, 1] = "";  // Constancia
+                    xCeldas[48, 1] = "";  // Azul
+                    xCeldas[49, 1] = "";  // Constancia
                 }
 
                 if (ClsParametros.Emp_Custodia.Trim() == "")
                 {
                     // With no custody address, both the custody caption and the link rows are
                     // blanked.
-                    missCells[63, 1] = "";  // Descarga la Factura de...
-                    missCells[64, 1] = "";
+                    xCeldas[63, 1] = "";  // Descarga la Factura de...
+                    xCeldas[64, 1] = "";
                 }
                 else
                 {
-                    missCells[64, 1] = ClsParametros.Emp_Custodia.Trim().ToLower();
+                    xCeldas[64, 1] = ClsParametros.Emp_Custodia.Trim().ToLower();
                 }
 
                 // Datos del Detalle de Factura
@@ -226,15 +224,15 @@ namespace ObroTor
                     // written.
                     for (short k = 0; k < xDetalles && xF < 38; k++)
                     {
-                        missCells[xF, 1] = eDetalle[k].Codigo;
-                        missCells[xF, 3] = eDetalle[k].Cantidad;
-                        missCells[xF, 4] = eDetalle[k].Descripcion;
-                        missCells[xF, 11] = xSimbolo;
-                        missCells[xF, 12] = "'" + System.Convert.ToDecimal(eDetalle[k].Precio).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
-                        missCells[xF, 16] = xSimbolo;
+                        xCeldas[xF, 1] = eDetalle[k].Codigo;
+                        xCeldas[xF, 3] = eDetalle[k].Cantidad;
+                        xCeldas[xF, 4] = eDetalle[k].Descripcion;
+                        xCeldas[xF, 11] = xSimbolo;
+                        xCeldas[xF, 12] = "'" + System.Convert.ToDecimal(eDetalle[k].Precio).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
+                        xCeldas[xF, 16] = xSimbolo;
                         // The amount is recomputed from quantity times price instead of being read
                         // from the item. Example: 3 × 12.50 gives 37.50.
-                        missCells[xF, 17] = "'" + (System.Convert.ToDecimal(eDetalle[k].Cantidad) * System.Convert.ToDecimal(eDetalle[k].Precio)).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
+                        xCeldas[xF, 17] = "'" + (System.Convert.ToDecimal(eDetalle[k].Cantidad) * System.Convert.ToDecimal(eDetalle[k].Precio)).ToString("#,##" + ClsParametros.Emp_Formato.Trim());
                         xF = xF + 2;
                     }
                 }
@@ -245,28 +243,28 @@ namespace ObroTor
                 string xResumen = ClsParametros.Emp_Ruc.Trim() + "|03|" + xSerie.Trim() + "|" + xCorrelativo.Trim() + "|" + System.Convert.ToDouble(eFactura.Subtotal).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + System.Convert.ToDouble(eFactura.Total).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "|" + eFactura.Emision.Replace(".", "").Trim() + "|" + 6 + "|" + eFactura.Ruc.Trim() + "|" + eFactura.Hash.Trim();
                 GenerarCBB(xResumen, 200);
 
-                missRange = missCells.get_Range("G52", "H57");
+                xRango = xCeldas.get_Range("G52", "H57");
 
                 // The picture is read from Plantillas\hash.png, so it must be added after the
                 // summary image is generated. It is stretched to fill G52:H57. float.Parse reads
                 // the culture-formatted text of Left/Top/Width/Height, so the same culture must be
                 // in effect for both steps.
-                missSheet.Shapes.AddPicture(Application.StartupPath + "\\Plantillas\\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(missRange.Left.ToString()), float.Parse(missRange.Top.ToString()), float.Parse(missRange.Width.ToString()), float.Parse(missRange.Height.ToString()));
+                xHoja.Shapes.AddPicture(Application.StartupPath + "\\Plantillas\\hash.png", Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(xRango.Left.ToString()), float.Parse(xRango.Top.ToString()), float.Parse(xRango.Width.ToString()), float.Parse(xRango.Height.ToString()));
                 // Imagen de Logo
                 // When Emp_Plantilla is neither 1 nor 2, there is no logo.
                 if (File.Exists(ClsParametros.Loc_Imagen) && (ClsParametros.Emp_Plantilla == 1 || ClsParametros.Emp_Plantilla == 2))
                 {
                     if (ClsParametros.Emp_Plantilla == 1)
                     {
-                        missRange = missCells.get_Range("A1", "F4");
+                        xRango = xCeldas.get_Range("A1", "F4");
                     }
 
                     if (ClsParametros.Emp_Plantilla == 2)
                     {
-                        missRange = missCells.get_Range("A1", "C7");
+                        xRango = xCeldas.get_Range("A1", "C7");
                     }
 
-                    missSheet.Shapes.AddPicture(ClsParametros.Loc_Imagen, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(missRange.Left.ToString()), float.Parse(missRange.Top.ToString()), float.Parse(missRange.Width.ToString()), float.Parse(missRange.Height.ToString()));
+                    xHoja.Shapes.AddPicture(ClsParametros.Loc_Imagen, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, float.Parse(xRango.Left.ToString()), float.Parse(xRango.Top.ToString()), float.Parse(xRango.Width.ToString()), float.Parse(xRango.Height.ToString()));
                 }
 
                 // The whole path is uppercased. This is why the XML name below is built by
@@ -281,14 +279,14 @@ namespace ObroTor
 
                 // The company colour shades the document box header and colours the custody link
                 // text in A64.
-                myRange = missCells.get_Range("I3", "S4");
+                myRange = xCeldas.get_Range("I3", "S4");
                 myRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
-                myRange = missCells.get_Range("A64", "A64");
+                myRange = xCeldas.get_Range("A64", "A64");
                 myRange.Font.Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
                 // The document number box I1:T7 gets a medium double border in the company colour.
-                myRange = missCells.get_Range("I1", "T7");
+                myRange = xCeldas.get_Range("I1", "T7");
                 borders = myRange.Borders;
                 borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlDouble;
                 borders.Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
@@ -302,7 +300,7 @@ namespace ObroTor
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeRight].Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
                 borders.Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
-                myRange = missCells.get_Range("A17", "T17");
+                myRange = xCeldas.get_Range("A17", "T17");
                 borders = myRange.Borders;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeTop].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlDouble;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeTop].Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
@@ -311,7 +309,7 @@ namespace ObroTor
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeBottom].Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeBottom].Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
-                myRange = missCells.get_Range("A38", "T40");
+                myRange = xCeldas.get_Range("A38", "T40");
                 borders = myRange.Borders;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeTop].LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlDouble;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeTop].Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
@@ -320,7 +318,7 @@ namespace ObroTor
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeBottom].Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlMedium;
                 borders[Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeBottom].Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
-                myRange = missCells.get_Range("A44", "J46");
+                myRange = xCeldas.get_Range("A44", "J46");
                 borders = myRange.Borders;
                 borders.Color = System.Drawing.ColorTranslator.ToOle(Color.FromArgb(eR, eG, eB));
 
@@ -329,23 +327,23 @@ namespace ObroTor
                     case 0:     // Vista Previa
                         // The preview needs both the sheet and Excel visible. Here the workbook
                         // stays open for the user.
-                        missSheet.Visible = Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetVisible;
-                        missApp.Visible = true;
-                        missSheet.PrintPreview(oMissing);
+                        xHoja.Visible = Microsoft.Office.Interop.Excel.XlSheetVisibility.xlSheetVisible;
+                        xAplicacion.Visible = true;
+                        xHoja.PrintPreview(oMissing);
                         break;
                     case 1:     // Imprime
-                        missSheet.PrintOutEx(oMissing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
+                        xHoja.PrintOutEx(oMissing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
                         // Alerts are off while closing so that Excel discards the unsaved workbook
                         // without asking.
-                        missApp.DisplayAlerts = false;
-                        missBook.Close(System.Type.Missing, System.Type.Missing, System.Type.Missing);  // Cierra
-                        missApp.DisplayAlerts = true;
+                        xAplicacion.DisplayAlerts = false;
+                        xLibro.Close(System.Type.Missing, System.Type.Missing, System.Type.Missing);  // Cierra
+                        xAplicacion.DisplayAlerts = true;
                         break;
                     case 2:     // Envia
 
                         if (xDirecto)
                         {
-                            missSheet.PrintOutEx(oMissing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
+                            xHoja.PrintOutEx(oMissing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing, System.Type.Missing);
                         }
                         string vRptOrigen = ClsParametros.Loc_Destino + "\\FE" + ClsParametros.Emp_Ruc + "\\TEMP\\" + xNombre;
                         string vRptDestino = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
@@ -357,20 +355,20 @@ namespace ObroTor
                         // removed before ExportAsFixedFormat writes the new one.
                         File.Delete(ClsParametros.Loc_ArchivoFinal);
 
-                        missApp.DisplayAlerts = false;
+                        xAplicacion.DisplayAlerts = false;
 
-                        missBook.ExportAsFixedFormat(Excel2.XlFixedFormatType.xlTypePDF, ClsParametros.Loc_ArchivoFinal.Replace(".xls", ".pdf"), oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+                        xLibro.ExportAsFixedFormat(Excel.XlFixedFormatType.xlTypePDF, ClsParametros.Loc_ArchivoFinal.Replace(".xls", ".pdf"), oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
 
                         // When xExcel is set, the workbook stays open and visible and
                         // DisplayAlerts is left off.
                         if (xExcel)
                         {
-                            missApp.Visible = true;
+                            xAplicacion.Visible = true;
                         }
                         else
                         {
-                            missBook.Close(System.Type.Missing, System.Type.Missing, System.Type.Missing);  // Cierra
-                            missApp.DisplayAlerts = true;
+                            xLibro.Close(System.Type.Missing, System.Type.Missing, System.Type.Missing);  // Cierra
+                            xAplicacion.DisplayAlerts = true;
                         }
                         break;
                 }
@@ -392,42 +390,42 @@ namespace ObroTor
                     System.Runtime.InteropServices.Marshal.FinalReleaseComObject(myRange);
                     myRange = null;
                 }
-                if (missRange != null)
+                if (xRango != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missRange);
-                    missRange = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xRango);
+                    xRango = null;
                 }
-                if (missCells != null)
+                if (xCeldas != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missCells);
-                    missCells = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xCeldas);
+                    xCeldas = null;
                 }
-                if (missSheet != null)
+                if (xHoja != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missSheet);
-                    missSheet = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xHoja);
+                    xHoja = null;
                 }
-                if (missBook != null)
+                if (xLibro != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missBook);
-                    missBook = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xLibro);
+                    xLibro = null;
                 }
-                if (missWorks != null)
+                if (xLibros != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missWorks);
-                    missWorks = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xLibros);
+                    xLibros = null;
                 }
-                if (missApp != null)
+                if (xAplicacion != null)
                 {
                     // Excel is quit, with its workbook discarded unsaved, unless it is left shown
                     // to the user: the preview, or the export with xExcel set.
-                    if (!missApp.Visible)
+                    if (!xAplicacion.Visible)
                     {
-                        missApp.DisplayAlerts = false;
-                        missApp.Quit();
+                        xAplicacion.DisplayAlerts = false;
+                        xAplicacion.Quit();
                     }
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(missApp);
-                    missApp = null;
+                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xAplicacion);
+                    xAplicacion = null;
                 }
             }
         }
