@@ -49,7 +49,7 @@ namespace ObroTor
             Worksheet xlWorkSheet = null;
             Range xlRange1 = null;
             Range romRange1 = null;
-            Microsoft.Office.Interop.Excel.Range oRg_23 = null;
+            Microsoft.Office.Interop.Excel.Range oRange = null;
             Microsoft.Office.Interop.Excel.Borders border = null;
 
 
@@ -86,20 +86,20 @@ namespace ObroTor
                 //PINTA CELLS
 
                 //Recuadro Vende a
-                oRg_23 = xlRange1.get_Range("I3", "R4");
+                oRange = xlRange1.get_Range("I3", "R4");
                 // ColorTranslator.ToOle turns the colour into the BGR integer Excel expects, so
                 // passing Color.ToArgb would swap red and blue.
-                oRg_23.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
+                oRange.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
                 //Pinta Numero al comprador
-                oRg_23 = xlRange1.get_Range("A64", "A64");
-                oRg_23.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
+                oRange = xlRange1.get_Range("A64", "A64");
+                oRange.Font.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
                 //Recuadro General ( N° Fecha Ruc Guía)
-                oRg_23 = xlRange1.get_Range("I1", "R7");
+                oRange = xlRange1.get_Range("I1", "R7");
                 // Setting LineStyle on the whole Borders collection styles inner lines too; the
                 // per-edge settings that follow repeat the outer edges explicitly.
-                border = oRg_23.Borders;
+                border = oRange.Borders;
                 border.LineStyle = XlLineStyle.xlDouble;
                 border.Weight = XlBorderWeight.xlMedium;
                 border[XlBordersIndex.xlEdgeLeft].LineStyle = XlLineStyle.xlDouble;
@@ -116,10 +116,10 @@ namespace ObroTor
                 border.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
                 //Recuadro Tabla
-                oRg_23 = xlRange1.get_Range("A17", "R17");
+                oRange = xlRange1.get_Range("A17", "R17");
                 // Only the top and bottom edges are set, so the table header row keeps any left,
                 // right and inner lines the template already has.
-                border = oRg_23.Borders;
+                border = oRange.Borders;
                 border[XlBordersIndex.xlEdgeTop].LineStyle = XlLineStyle.xlDouble;
                 border[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlMedium;
                 border[XlBordersIndex.xlEdgeTop].Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
@@ -129,8 +129,8 @@ namespace ObroTor
                 border[XlBordersIndex.xlEdgeBottom].Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
                 //Recuadro Total - Fecha Pago
-                oRg_23 = xlRange1.get_Range("A38", "R40");
-                border = oRg_23.Borders;
+                oRange = xlRange1.get_Range("A38", "R40");
+                border = oRange.Borders;
                 border[XlBordersIndex.xlEdgeTop].LineStyle = XlLineStyle.xlDouble;
                 border[XlBordersIndex.xlEdgeTop].Weight = XlBorderWeight.xlMedium;
                 border[XlBordersIndex.xlEdgeTop].Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
@@ -140,10 +140,10 @@ namespace ObroTor
                 border[XlBordersIndex.xlEdgeBottom].Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
                 //Pinta Recuadro Banco
-                oRg_23 = xlRange1.get_Range("A44", "J46");
+                oRange = xlRange1.get_Range("A44", "J46");
                 // Only colour is changed here, so these borders keep whatever line style the
                 // template gives them.
-                border = oRg_23.Borders;
+                border = oRange.Borders;
                 border.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(rojo, verde, azul));
 
 
@@ -176,10 +176,10 @@ namespace ObroTor
                         System.Runtime.InteropServices.Marshal.FinalReleaseComObject(border);
                         border = null;
                     }
-                    if (oRg_23 != null)
+                    if (oRange != null)
                     {
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oRg_23);
-                        oRg_23 = null;
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(oRange);
+                        oRange = null;
                     }
                     if (xlRange1 != null)
                     {
