@@ -35,7 +35,7 @@ namespace ObroTor
             Excel._Worksheet hoja = null;
             Excel.Range Rango = null;
             Excel.Range myRange = null;
-            Excel.Borders fuente = null;
+            Excel.Borders bordes = null;
 
             try
             {
@@ -288,52 +288,51 @@ namespace ObroTor
                 myRange.Font.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
                 myRange = Rango.get_Range("I1", "T7");
-                fuente = myRange.Borders;
-                fuente.LineStyle = Type.Missing;
-                // -4138 is the Excel constant xlMedium, so the outer edges get a medium line while
-                // the inner borders use weight 1.
-                fuente.Weight = (1);
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeLeft).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeLeft).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeRight).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeRight).Weight = -4138;
-                fuente.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes = myRange.Borders;
+                bordes.LineStyle = Type.Missing;
+                // The outer edges get a medium line, while the inner borders get a hairline.
+                bordes.Weight = Excel.XlBorderWeight.xlHairline;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeLeft).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeLeft).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeRight).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeRight).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
                 myRange = Rango.get_Range("A17", "T17");
-                fuente = myRange.Borders;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes = myRange.Borders;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
                 myRange = Rango.get_Range("A48", "T51");
-                fuente = myRange.Borders;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeTop).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = 1;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = -4138;
-                fuente.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes = myRange.Borders;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeTop).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).LineStyle = Excel.XlLineStyle.xlContinuous;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Weight = Excel.XlBorderWeight.xlMedium;
+                bordes.get_Item(Excel.XlBordersIndex.xlEdgeBottom).Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
                 myRange = Rango.get_Range("A55", "J57");
-                fuente = myRange.Borders;
-                fuente.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
+                bordes = myRange.Borders;
+                bordes.Color = ColorTranslator.ToOle(Color.FromArgb(db1, db2, db3));
 
                 switch (xImpresion)
                 {
                     case 0:
                         hoja.Visible = Excel.XlSheetVisibility.xlSheetVisible;
                         excel.Visible = true;
-                        ((Excel._Worksheet)hoja).PrintPreview(Nulo);
+                        hoja.PrintPreview(Nulo);
                         break;
                     case 1:
-                        ((Excel._Worksheet)hoja).PrintOutEx(Nulo);
+                        hoja.PrintOutEx(Nulo);
                         // Alerts are turned off only around Close. This keeps Excel from asking to
                         // save the changes made to the template.
                         excel.DisplayAlerts = false;
@@ -343,7 +342,7 @@ namespace ObroTor
                     case 2:
                         if (xDirecto)
                         {
-                            ((Excel._Worksheet)hoja).PrintOutEx(Nulo);
+                            hoja.PrintOutEx(Nulo);
                         }
                         // The XML is copied from the TEMP folder, under the name xNombre, to the
                         // same base name with ".xml". Then the old PDF is deleted before the export
@@ -377,10 +376,10 @@ namespace ObroTor
                 // Release order goes from the innermost object to the application: range, sheet,
                 // workbook, collection, then Excel. Release every COM reference that is kept, or
                 // the Excel process may not exit.
-                if (fuente != null)
+                if (bordes != null)
                 {
-                    Marshal.FinalReleaseComObject(fuente);
-                    fuente = null;
+                    Marshal.FinalReleaseComObject(bordes);
+                    bordes = null;
                 }
                 if (myRange != null)
                 {
