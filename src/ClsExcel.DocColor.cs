@@ -30,8 +30,6 @@ namespace ObroTor
         {
             
 
-            System.Data.DataTable dtCompleto = new System.Data.DataTable();
-            System.Data.DataTable data = new System.Data.DataTable();
 
             var missing = System.Reflection.Missing.Value;
             string cRuta = "";
@@ -48,7 +46,6 @@ namespace ObroTor
             Workbooks xlWorkBooks = null;
             Worksheet xlWorkSheet = null;
             Range xlRange1 = null;
-            Range romRange1 = null;
             Microsoft.Office.Interop.Excel.Range oRange = null;
             Microsoft.Office.Interop.Excel.Borders border = null;
 

@@ -260,12 +260,12 @@ namespace ObroTor
                     case 2:
                         if(xDirecto)
                             excelWorksheet.PrintOutEx();
-                        string xArchivo, xZIP;
+                        string xArchivo, xXml;
                         xArchivo = ClsParametros.Loc_Destino + "\\FE" + ClsParametros.Emp_Ruc + "\\TEMP\\" + xNombre;
                         // The signed XML is copied from the TEMP folder under the same base name
                         // as the PDF, and an existing copy is overwritten.
-                        xZIP = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
-                        File.Copy(xArchivo, xZIP, true);
+                        xXml = ClsParametros.Loc_ArchivoFinal.Replace(".PDF", ".xml");
+                        File.Copy(xArchivo, xXml, true);
                         // Then any earlier PDF is deleted so the export replaces it. File.Delete
                         // does not throw when the file is absent.
                         File.Delete(ClsParametros.Loc_ArchivoFinal);

@@ -20,8 +20,6 @@ namespace ObroTor
             // no printer and prints to whatever is the default at that moment.
             ClsAPIs.myPrinters.SetDefaultPrinter(ClsParametros.Loc_ImpNormal);
 
-            DataTable dtSl = new DataTable();
-            DataTable dtFl = new DataTable();
             object oMissing = System.Reflection.Missing.Value;
 
             string rutaArchivo = "";
@@ -43,7 +41,7 @@ namespace ObroTor
             {
                 objApp = new Microsoft.Office.Interop.Excel.Application();
                 objApp.Visible = false;
-                // Loc_Excel set to "1" shows Excel while the template opens; line 46 hides it
+                // Loc_Excel set to "1" shows Excel while the template opens; it is hidden
                 // again either way.
                 if (ClsParametros.Loc_Excel == "1")
                 {
@@ -185,7 +183,7 @@ namespace ObroTor
                     }
                     objHoja.Shapes.AddPicture(ClsParametros.Loc_Imagen, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoCTrue, float.Parse(objCRango.Left.ToString()), float.Parse(objCRango.Top.ToString()), float.Parse(objCRango.Width.ToString()), float.Parse(objCRango.Height.ToString()));
                 }
-                // The PDF name is Loc_Destino\FE<RUC>\<NUMBER>.PDF, all in upper case. Line 271
+                // The PDF name is Loc_Destino\FE<RUC>\<NUMBER>.PDF, all in upper case. The export
                 // relies on this when it swaps ".PDF" for ".XML".
                 ClsParametros.Loc_ArchivoFinal = ClsParametros.Loc_Destino + @"\FE" + ClsParametros.Emp_Ruc + @"\" + xNumero.Trim().ToUpper() + ".pdf";
                 ClsParametros.Loc_ArchivoFinal = ClsParametros.Loc_ArchivoFinal.ToUpper();

@@ -22,8 +22,6 @@ namespace ObroTor
                                    bool xExcel, bool xDirecto)
         {
             ClsAPIs.myPrinters.SetDefaultPrinter(ClsParametros.Loc_ImpNormal);
-            System.Data.DataTable dt = new System.Data.DataTable();
-            System.Data.DataTable dtQR = new System.Data.DataTable();
             object Nulo = System.Reflection.Missing.Value;
             string direccion = "";
             DateTime fecha;

@@ -23,16 +23,11 @@ namespace ObroTor
         /// </summary>
         public static void DocRefer(string xNumero)
         {
-            System.Data.DataTable dtCompleto = new System.Data.DataTable();
-            System.Data.DataTable data = new System.Data.DataTable();
 
             var missing = System.Reflection.Missing.Value;
             string cRuta = "";
             
-            DateTime cFecha;
 
-            int nRojo = 18;
-            string cMoneda = "S/";
 
             Microsoft.Office.Interop.Excel.Application xlApp = null;
             Workbook xlWorkBook = null;
